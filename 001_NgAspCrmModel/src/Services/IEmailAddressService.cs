@@ -1,0 +1,16 @@
+using System;
+using NgAspCrm.Infrastructure;
+using NgAspCrm.Model.Context;
+using System.Collections.Generic;
+
+namespace NgAspCrm.Model.Services {
+    /// <summary>
+    /// Stores e-mail addresses for a record in another module.
+    /// </summary>
+    public interface IEmailAddressService : IService<email_address> {
+        /// <summary>
+        /// The owning record is identified by a module name plus an id.
+        /// </summary>
+        void SaveEmailAddresses(string module, string id, DateTime? dateModified, IEnumerable<EmailAddressItemModel> addresses);
+    }
+}
