@@ -218,6 +218,42 @@ namespace NgAspCrm.Model.Services
         }
 
 
+        public AccountItemModel GetAccountItem(string id)
+        {
+            // An unknown or deleted id gives an empty model.
+            var item = Queryable().FirstOrDefault(x => x.deleted == false && x.id == id);
+            if (item == null)
+            {
+                return new AccountItemModel();
+            }
+
+            var result = MapToAccountItemModel(item);
+            var users = container.Resolve<IUserService>().Queryable().Where(x => x.deleted == false);
+            if (!string.IsNullOrEmpty(item.created_by))
+            {
+                var createdByItem = users.FirstOrDefault(x => x.id == item.created_by);
+                result.CreatedByUser = createdByItem == null ? string.Empty : createdByItem.user_name;
+            }
+
+            if (!string.IsNullOrEmpty(item.modified_user_id))
+            {
+                var modifiedByItem = users.FirstOrDefault(x => x.id == item.modified_user_id);
+                result.ModifiedByUser = modifiedByItem == null ? string.Empty : modifiedByItem.user_name;
+            }
+
+            result.EmailAddresses = container.Resolve<IEmailAddressService>().GetEmailAddresses("Accounts", id);
+            return result;
+        }
+
+        public IEnumerable<SelectAccountInfoModel> GetSelectAccountInfo()
+        {
+            return Queryable().Where(x => x.deleted == false).Select(x => new SelectAccountInfoModel
+            {
+                Id = x.id,
+                AccountName = x.name
+            }).ToList();
+        }
+
         public async Task<bool> AddAccountItemAsync(AccountItemModel item)
         {
             var dataContext = container.Resolve<IDataContextAsync>();

@@ -183,6 +183,40 @@ namespace NgAspCrm.Model.Services
             return list;
         }
 
+        public ContactItemModel GetContactItem(string id)
+        {
+            // An unknown or deleted id gives an empty model.
+            var item = Queryable().FirstOrDefault(x => x.deleted == false && x.id == id);
+            if (item == null)
+            {
+                return new ContactItemModel();
+            }
+
+            var result = MapToContactItemModel(item);
+            // The first live link to a live account gives AccountId.
+            var link = container.Resolve<IAccountsContactService>().Queryable().FirstOrDefault(x => x.deleted == false && x.contact_id == id);
+            if (link != null && container.Resolve<IAccountService>().Queryable().Any(x => x.id == link.account_id && x.deleted == false))
+            {
+                result.AccountId = link.account_id;
+            }
+
+            var users = container.Resolve<IUserService>().Queryable().Where(x => x.deleted == false);
+            if (!string.IsNullOrEmpty(item.created_by))
+            {
+                var createdByItem = users.FirstOrDefault(x => x.id == item.created_by);
+                result.CreatedByUser = createdByItem == null ? string.Empty : createdByItem.user_name;
+            }
+
+            if (!string.IsNullOrEmpty(item.modified_user_id))
+            {
+                var modifiedByItem = users.FirstOrDefault(x => x.id == item.modified_user_id);
+                result.ModifiedByUser = modifiedByItem == null ? string.Empty : modifiedByItem.user_name;
+            }
+
+            result.EmailAddresses = container.Resolve<IEmailAddressService>().GetEmailAddresses("Contacts", id);
+            return result;
+        }
+
         public async Task<IEnumerable<SelectContactInfoModel>> GetSelectContactInfo()
         {
             return await Queryable().Where(x => x.deleted.Value == false).Select(x =>

@@ -82,6 +82,21 @@ namespace NgAspCrm.Model.Services
             }
         }
 
+        public IEnumerable<EmailAddressItemModel> GetEmailAddresses(string module, string id)
+        {
+            return (from bean in emailAddressBeanService.Queryable()
+                    join address in Queryable() on bean.email_address_id equals address.id
+                    where bean.bean_id == id && bean.bean_module == module && bean.deleted == false && address.deleted == false
+                    select new EmailAddressItemModel
+                    {
+                        Id = address.id,
+                        EmailAddress = address.email_address_low,
+                        OptedOut = address.opt_out == true,
+                        Invalid = address.invalid_email == true,
+                        Primary = bean.primary_address == true
+                    }).ToList();
+        }
+
         private string AddUpdateEmailAddress(DateTime dateModified, EmailAddressItemModel item)
         {
             string emailAddressId = string.Empty;

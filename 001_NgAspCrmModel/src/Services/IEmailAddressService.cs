@@ -12,5 +12,10 @@ namespace NgAspCrm.Model.Services {
         /// The owning record is identified by a module name plus an id.
         /// </summary>
         void SaveEmailAddresses(string module, string id, DateTime? dateModified, IEnumerable<EmailAddressItemModel> addresses);
+
+        /// <summary>
+        /// The live addresses of the record that SaveEmailAddresses stored under the module name.
+        /// </summary>
+        IEnumerable<EmailAddressItemModel> GetEmailAddresses(string module, string id);
     }
 }

@@ -171,6 +171,33 @@ namespace NgAspCrm.Model.Services
             return results;
         }
 
+        public LeadItemModel GetLeadItem(string id)
+        {
+            // An unknown or deleted id gives an empty model.
+            var item = Queryable().FirstOrDefault(x => x.deleted == false && x.id == id);
+            if (item == null)
+            {
+                return new LeadItemModel();
+            }
+
+            var result = MapToLeadItemModel(item);
+            var users = container.Resolve<IUserService>().Queryable().Where(x => x.deleted == false);
+            if (!string.IsNullOrEmpty(item.created_by))
+            {
+                var createdByItem = users.FirstOrDefault(x => x.id == item.created_by);
+                result.CreatedByUser = createdByItem == null ? string.Empty : createdByItem.user_name;
+            }
+
+            if (!string.IsNullOrEmpty(item.modified_user_id))
+            {
+                var modifiedByItem = users.FirstOrDefault(x => x.id == item.modified_user_id);
+                result.ModifiedByUser = modifiedByItem == null ? string.Empty : modifiedByItem.user_name;
+            }
+
+            result.EmailAddresses = container.Resolve<IEmailAddressService>().GetEmailAddresses("Leads", id);
+            return result;
+        }
+
         public async Task<bool> AddLeadItemAsync(LeadItemModel item)
         {
             IDataContextAsync context = container.Resolve<IDataContextAsync>();

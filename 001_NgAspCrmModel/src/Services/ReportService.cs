@@ -59,12 +59,12 @@ namespace NgAspCrm.Model.Services
                 case "1":
                     var accountRequest = JsonConvert.DeserializeObject<AccountRequestModel>(searchCriteria);
                     var accountService = container.Resolve<IAccountService>();
-                    accountList = accountService.GetAccountInfo(accountRequest);
+                    accountList = new List<AccountInfoModel>(accountService.GetAccountInfo(accountRequest));
                     break;
                 case "2":
                     var contactRequest = JsonConvert.DeserializeObject<ContactRequestModel>(searchCriteria);
                     var contactService = container.Resolve<IContactService>();
-                    contactList = contactService.GetContactInfo(contactRequest);
+                    contactList = new List<ContactInfoModel>(contactService.GetContactInfo(contactRequest));
                     break;
                 default:
                     break;

@@ -156,6 +156,33 @@ namespace NgAspCrm.Model.Services
                 .ToListAsync();
         }
 
+        public UserItemModel GetUserItem(string id)
+        {
+            // An unknown or deleted id gives an empty model.
+            var item = Queryable().FirstOrDefault(x => x.deleted == false && x.id == id);
+            if (item == null)
+            {
+                return new UserItemModel();
+            }
+
+            var result = MapToUserItemModel(item);
+            var users = container.Resolve<IUserService>().Queryable().Where(x => x.deleted == false);
+            if (!string.IsNullOrEmpty(item.created_by))
+            {
+                var createdByItem = users.FirstOrDefault(x => x.id == item.created_by);
+                result.CreatedByUser = createdByItem == null ? string.Empty : createdByItem.user_name;
+            }
+
+            if (!string.IsNullOrEmpty(item.modified_user_id))
+            {
+                var modifiedByItem = users.FirstOrDefault(x => x.id == item.modified_user_id);
+                result.ModifiedByUser = modifiedByItem == null ? string.Empty : modifiedByItem.user_name;
+            }
+
+            result.EmailAddresses = container.Resolve<IEmailAddressService>().GetEmailAddresses("Users", id);
+            return result;
+        }
+
         public async Task<bool> AddUserItemAsync(UserItemModel item)
         {
             //初始化Id和审计字段
