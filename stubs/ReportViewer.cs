@@ -1,8 +1,8 @@
 /*
  * Stand-in for ReportViewer's local report renderer (Microsoft.Reporting.WebForms, not served
- * here). It is no report engine: it reads the title, the data set's fields and their order from
- * the .rdlc, and Render writes a plain PDF of the title, a header of the field names and one line
- * per data row. Only the members ReportService calls.
+ * here). It is no report engine: it reads the title and the table's columns from the .rdlc, and
+ * Render writes a plain PDF of the title, the column headers and one line per data row. Only
+ * the members ReportService calls.
  */
 using System;
 using System.Collections;
@@ -12,6 +12,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 
 namespace Microsoft.Reporting.WebForms
@@ -48,20 +49,24 @@ namespace Microsoft.Reporting.WebForms
         public Collection<ReportDataSource> DataSources { get; private set; }
 
         /// <summary>
-        /// Reads the first text box as the title and the first data set's fields (name, data field).
+        /// Reads the title (the first text box outside the table) and the table's columns: the
+        /// header row's labels and the data set fields that the detail row shows.
         /// </summary>
         public void LoadReportDefinition(Stream report)
         {
             var root = XDocument.Load(report).Root;
             var ns = root.Name.Namespace;
-            var titleBox = root.Descendants(ns + "Textbox").FirstOrDefault();
+            var titleBox = root.Descendants(ns + "Textbox").FirstOrDefault(x => !x.Ancestors(ns + "Tablix").Any());
             title = titleBox == null ? string.Empty : string.Concat(titleBox.Descendants(ns + "Value").Select(x => x.Value));
-            var dataSet = root.Descendants(ns + "DataSet").First();
-            dataSetName = (string)dataSet.Attribute("Name");
+            var dataFields = root.Descendants(ns + "Field").ToDictionary(x => (string)x.Attribute("Name"), x => (string)x.Element(ns + "DataField"));
+            var table = root.Descendants(ns + "Tablix").First();
+            dataSetName = (string)table.Element(ns + "DataSetName");
+            var rows = table.Descendants(ns + "TablixRow").Select(x => x.Descendants(ns + "Value").Select(v => v.Value).ToList()).ToList();
             fields.Clear();
-            foreach (var field in dataSet.Descendants(ns + "Field"))
+            for (var i = 0; i < rows[0].Count; i++)
             {
-                fields.Add(new KeyValuePair<string, string>((string)field.Attribute("Name"), (string)field.Element(ns + "DataField")));
+                var field = Regex.Match(rows[1][i], @"Fields!(\w+)\.Value").Groups[1].Value;
+                fields.Add(new KeyValuePair<string, string>(rows[0][i], dataFields[field]));
             }
         }
 

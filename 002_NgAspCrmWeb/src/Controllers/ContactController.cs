@@ -108,7 +108,8 @@ namespace NgAspCrm.Web.Controllers
                 report = reportService.GetReport("2", id);
             }
             // Served inline with a PDF content type; no download file name is set.
-            return File(report, "application/pdf");
+            // Sent as a stream: Mono's response stream refuses to write an empty byte array.
+            return File(new System.IO.MemoryStream(report), "application/pdf");
         }
     }
 }

@@ -20,6 +20,66 @@ namespace NgAspCrm.Web.Controllers
             this.userService = userService;
         }
 
+        public ActionResult List()
+        {
+            return View();
+        }
+
+        public JsonResult GetList(UserRequestModel vm)
+        {
+            return Json(userService.GetUserInfo(vm));
+        }
+
+        public async Task<JsonResult> GetSelectUserInfo(string id)
+        {
+            return Json(await userService.GetSelectUserInfo());
+        }
+
+        public ActionResult Create()
+        {
+            return View("Update");
+        }
+        [HttpGet]
+        public ActionResult Item(string id)
+        {
+            return View("Update");
+        }
+        public JsonResult GetItem(string id)
+        {
+            return Json(userService.GetUserItem(id));
+        }
+
+        [HttpPost]
+        public async Task<ActionResult> Update(UserItemModel vm)
+        {
+            var result = false;
+            if (ModelState.IsValid)
+            {
+                // An empty Id adds a new user, and any other Id updates the existing one.
+                if (string.IsNullOrEmpty(vm.Id))
+                {
+                    result = await userService.AddUserItemAsync(vm);
+                }
+                else
+                {
+                    result = await userService.UpdateUserItemAsync(vm);
+                }
+            }
+
+            return Json(result);
+        }
+
+        /// <summary>
+        /// The service changes nothing when the old password is wrong (unless an admin asks), so
+        /// true only reports that the call was made.
+        /// </summary>
+        [HttpPost]
+        public JsonResult ChangePassword(string id, string oldPsw, string newPsw)
+        {
+            userService.ChangePassword(id, oldPsw, newPsw);
+            return Json(true);
+        }
+
         /// <summary>
         /// Signs in a live user whose stored hash matches the password; returns the user, or false.
         /// </summary>

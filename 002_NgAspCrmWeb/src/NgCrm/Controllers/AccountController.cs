@@ -111,7 +111,8 @@ namespace NgCrm.Controllers
                 reportBytes = reportService.GetReport("1", id);
             }
 
-            return File(reportBytes, "application/pdf");
+            // Sent as a stream: Mono's response stream refuses to write an empty byte array.
+            return File(new System.IO.MemoryStream(reportBytes), "application/pdf");
         }
 
     }
