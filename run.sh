@@ -26,6 +26,11 @@ install_packages() {
 build() {
   install_packages
   dotnet build NgAspCrm.sln -nologo -v q
+  # Client libraries from npm, copied where BundleConfig and Home/Index look for them.
+  (cd "$SITE" && npm ci --no-audit --no-fund --loglevel=error)
+  mkdir -p "$SITE/Content" "$SITE/Scripts/lib"
+  cp "$SITE"/node_modules/bootstrap/dist/css/bootstrap{,-theme}.min.css "$SITE/Content/"
+  cp "$SITE"/node_modules/angular/angular.min.js "$SITE"/node_modules/angular-route/angular-route.min.js "$SITE/Scripts/lib/"
   # xsp4 4.2 names TLS types Mono 6 dropped: a stand-in assembly and a retargeted copy of xsp4.
   mkdir -p "$STATE/xsp4"
   mcs -nologo -target:library -out:"$STATE/xsp4/XspTls.dll" stubs/xsp4/XspTls.cs
