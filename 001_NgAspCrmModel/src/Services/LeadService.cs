@@ -181,19 +181,8 @@ namespace NgAspCrm.Model.Services
             }
 
             var result = MapToLeadItemModel(item);
-            var users = container.Resolve<IUserService>().Queryable().Where(x => x.deleted == false);
-            if (!string.IsNullOrEmpty(item.created_by))
-            {
-                var createdByItem = users.FirstOrDefault(x => x.id == item.created_by);
-                result.CreatedByUser = createdByItem == null ? string.Empty : createdByItem.user_name;
-            }
-
-            if (!string.IsNullOrEmpty(item.modified_user_id))
-            {
-                var modifiedByItem = users.FirstOrDefault(x => x.id == item.modified_user_id);
-                result.ModifiedByUser = modifiedByItem == null ? string.Empty : modifiedByItem.user_name;
-            }
-
+            result.CreatedByUser = ServiceHelper.GetUserName(container, item.created_by);
+            result.ModifiedByUser = ServiceHelper.GetUserName(container, item.modified_user_id);
             result.EmailAddresses = container.Resolve<IEmailAddressService>().GetEmailAddresses("Leads", id);
             return result;
         }

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using Microsoft.Practices.Unity;
 using System.Text;
 using System.Web;
 using System.Security.Cryptography;
@@ -42,6 +44,20 @@ namespace NgAspCrm.Model.Services
             {
                 HttpContext.Current.Session["IsAdmin"] = value;
             }
+        }
+
+        /// <summary>
+        /// The user name of a live user; empty for an unknown or deleted one, null when no id is
+        /// recorded.
+        /// </summary>
+        public static string GetUserName(IUnityContainer container, string id)
+        {
+            if (string.IsNullOrEmpty(id))
+            {
+                return null;
+            }
+            var user = container.Resolve<IUserService>().Queryable().FirstOrDefault(x => x.deleted == false && x.id == id);
+            return user == null ? string.Empty : user.user_name;
         }
 
         public static string BytesToHexString(byte[] value)
