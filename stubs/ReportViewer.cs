@@ -96,6 +96,7 @@ namespace Microsoft.Reporting.WebForms
         {
             var pages = new List<string>();
             var columnWidth = 540.0 / Math.Max(1, fields.Count);
+            var fit = (int)(columnWidth / 4.6);
             for (var first = 0; first < rows.Count || pages.Count == 0; first += LinesPerPage)
             {
                 var text = new StringBuilder("BT /F1 14 Tf 36 756 Td (" + Escape(title) + ") Tj ET\n");
@@ -105,7 +106,6 @@ namespace Microsoft.Reporting.WebForms
                     for (var c = 0; c < rows[i].Length; c++)
                     {
                         var cell = rows[i][c];
-                        var fit = (int)(columnWidth / 4.6);
                         cell = cell.Length > fit ? cell.Substring(0, fit) : cell;
                         text.AppendFormat(CultureInfo.InvariantCulture, "BT /F1 8 Tf {0:0.#} {1:0.#} Td ({2}) Tj ET\n", 36 + c * columnWidth, y, Escape(cell));
                     }

@@ -542,8 +542,7 @@ namespace NgAspCrm.SqlBridge
             new[] { @"\[datetime\]", "DATETIME(3)" },
             new[] { @"\[float\]|\bfloat\(53\)", "DOUBLE" },
             new[] { @"\[int\]", "INT" },
-            new[] { @"\bcast\(1 as bit\)", "cast(1 as SIGNED)" },
-            new[] { @"\bcast\(0 as bit\)", "cast(0 as SIGNED)" },
+            new[] { @"\bcast\(([01]) as bit\)", "cast($1 as SIGNED)" },
             new[] { @"\bAS n?varchar\((max|\d+)\)", "AS CHAR" },
             new[] { @"\bISNULL\s*\(", "IFNULL(" }
         };
