@@ -49,11 +49,6 @@ namespace NgAspCrm.SqlBridge
         {
             return new BridgeCommand();
         }
-
-        public override DbParameter CreateParameter()
-        {
-            return new System.Data.SqlClient.SqlParameter();
-        }
     }
 
     /// <summary>

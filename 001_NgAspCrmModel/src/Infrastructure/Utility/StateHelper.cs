@@ -12,8 +12,6 @@ namespace NgAspCrm.Infrastructure.Utility
                     return EntityState.Added;
                 case ObjectState.Modified:
                     return EntityState.Modified;
-                case ObjectState.Deleted:
-                    return EntityState.Deleted;
                 default:
                     return EntityState.Unchanged;
             }
