@@ -6,14 +6,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 
 namespace NgAspCrm.Infrastructure
 {
-    public enum ObjectState
-    {
-        Unchanged,
-        Added,
-        Modified,
-        Deleted
-    }
-
     public abstract class Entity
     {
         [NotMapped]

@@ -3,15 +3,6 @@ using System.Linq;
 
 namespace NgAspCrm.Infrastructure
 {
-    public interface IRepositoryAsync<TEntity> where TEntity : Entity
-    {
-        IQueryable<TEntity> Queryable();
-
-        void Insert(TEntity entity);
-
-        void Update(TEntity entity);
-    }
-
     /// <summary>
     /// Queues inserts and updates on the data context; nothing is written until the unit of work
     /// saves.

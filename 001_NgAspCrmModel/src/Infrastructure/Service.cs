@@ -2,15 +2,6 @@ using System.Linq;
 
 namespace NgAspCrm.Infrastructure
 {
-    public interface IService<TEntity> where TEntity : Entity
-    {
-        IQueryable<TEntity> Queryable();
-
-        void Insert(TEntity entity);
-
-        void Update(TEntity entity);
-    }
-
     /// <summary>
     /// Base of the entity services: hands queries, inserts and updates to the repository.
     /// </summary>

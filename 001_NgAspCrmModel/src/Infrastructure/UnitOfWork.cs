@@ -2,11 +2,6 @@ using System.Threading.Tasks;
 
 namespace NgAspCrm.Infrastructure
 {
-    public interface IUnitOfWorkAsync
-    {
-        Task<int> SaveChangesAsync();
-    }
-
     /// <summary>
     /// Saves what the repositories of the same request queued on the shared data context.
     /// </summary>

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace NgAspCrm.Infrastructure
+{
+    public interface IUnitOfWorkAsync
+    {
+        Task<int> SaveChangesAsync();
+    }
+}

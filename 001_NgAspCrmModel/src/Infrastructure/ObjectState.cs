@@ -1,0 +1,9 @@
+namespace NgAspCrm.Infrastructure
+{
+    public enum ObjectState
+    {
+        Unchanged,
+        Added,
+        Modified
+    }
+}
