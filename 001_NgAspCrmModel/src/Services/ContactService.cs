@@ -193,7 +193,8 @@ namespace NgAspCrm.Model.Services
             }
 
             var result = MapToContactItemModel(item);
-            // The first live link to a live account gives AccountId.
+            // Only the first live link is used; AccountId stays unset if the linked account is
+            // deleted.
             var link = container.Resolve<IAccountsContactService>().Queryable().FirstOrDefault(x => x.deleted == false && x.contact_id == id);
             if (link != null && container.Resolve<IAccountService>().Queryable().Any(x => x.id == link.account_id && x.deleted == false))
             {
