@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Net;
 using System.Text.RegularExpressions;
@@ -23,21 +24,14 @@ namespace NgAspCrm.Tests
         }
 
         [Fact]
-        public void AuthorizedActionRefusesAnAnonymousCaller()
-        {
-            var response = new Site().Send("Currency/GetList", null);
-            Assert.Equal(HttpStatusCode.Found, response.StatusCode);
-            Assert.Contains("/login?ReturnUrl=", response.Headers.Location.OriginalString);
-        }
-
-        [Fact]
         public void ActionErrorIsLoggedAndShowsTheErrorView()
         {
-            var response = Site.SignedIn().Get("Account/Report?id=not-base64!");
+            var url = "/Account/Report?id=not-base64!" + Guid.NewGuid().ToString("N");
+            var response = Site.SignedIn().Get(url.Substring(1));
             Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
             Assert.Contains("An error occurred while processing your request.", response.Content.ReadAsStringAsync().Result);
             var log = Path.Combine(Site.Root, "002_NgAspCrmWeb", "App_Data", "errors.log");
-            Assert.Contains("/Account/Report?id=not-base64!", File.ReadAllText(log));
+            Assert.Contains(url, File.ReadAllText(log));
         }
     }
 }

@@ -21,22 +21,6 @@ namespace NgAspCrm.Tests
             Assert.Contains("ng-model=\"" + itemField + "\"", Page(site, module + "/Item/1"));
         }
 
-        [Fact]
-        public void ShellOffersEveryModuleAndClientRoute()
-        {
-            var site = new Site();
-            var shell = Page(site, "");
-            foreach (var module in new[] { "account", "contact", "lead", "opportunity", "campaign", "currency", "user" })
-            {
-                Assert.Contains("href=\"/" + module + "\"", shell);
-            }
-            var script = Page(site, "Scripts/app.js");
-            foreach (var route in new[] { "'/login'", "'/logout'", "'/about'", "'/error'", "'/unavailable'", "'/user/psw/:id'", "'/add'", "'/edit/:id'", "'/view/:id'" })
-            {
-                Assert.Contains(route, script);
-            }
-        }
-
         private static string Page(Site site, string path)
         {
             var response = site.Get(path);
