@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Net;
 using System.Text.RegularExpressions;
@@ -26,7 +25,7 @@ namespace NgAspCrm.Tests
         [Fact]
         public void ActionErrorIsLoggedAndShowsTheErrorView()
         {
-            var url = "/Account/Report?id=not-base64!" + Guid.NewGuid().ToString("N");
+            var url = "/Account/Report?id=" + Site.Unique("not-base64!");
             var response = Site.SignedIn().Get(url.Substring(1));
             Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
             Assert.Contains("An error occurred while processing your request.", response.Content.ReadAsStringAsync().Result);
