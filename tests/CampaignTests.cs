@@ -28,6 +28,8 @@ namespace NgAspCrm.Tests
             Assert.True((bool)site.Post("Campaign/Delete", new { id }));
             Assert.Empty(site.Post("Campaign/GetList", new { selectedTab = "0", CampaignName1 = name }));
             Assert.Null((string)site.Post("Campaign/GetItem", new { id })["Id"]);
+            Assert.False((bool)site.Post("Campaign/Update", item));
+            Assert.Empty(site.Post("Campaign/GetList", new { selectedTab = "0", CampaignName1 = name }));
         }
     }
 }

@@ -16,8 +16,11 @@ namespace NgAspCrm.Tests
             var item = site.Post("Currency/GetItem", new { id });
             Assert.Equal(0.9, (double)item["ConversionRate"]);
             item["ConversionRate"] = 0.95;
+            item["CreatedBy"] = null;
             Assert.True((bool)site.Post("Currency/Update", item));
-            Assert.Equal(0.95, (double)site.Post("Currency/GetItem", new { id })["ConversionRate"]);
+            item = site.Post("Currency/GetItem", new { id });
+            Assert.Equal(0.95, (double)item["ConversionRate"]);
+            Assert.Equal("admin", (string)item["CreatedByUser"]);
             var pick = site.Post("Currency/GetSelectCurrencyInfo").Single(x => (string)x["Id"] == id);
             Assert.Equal("0.95", (string)pick["ConversionRate"]);
 

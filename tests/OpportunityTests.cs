@@ -38,6 +38,8 @@ namespace NgAspCrm.Tests
             Assert.True((bool)site.Post("Opportunity/Delete", new { id }));
             Assert.Empty(site.Post("Opportunity/GetList", new { selectedTab = "0", OpportunityName1 = name }));
             Assert.Null((string)site.Post("Opportunity/GetItem", new { id })["Id"]);
+            Assert.False((bool)site.Post("Opportunity/Update", item));
+            Assert.Empty(site.Post("Opportunity/GetList", new { selectedTab = "0", OpportunityName1 = name }));
         }
     }
 }

@@ -38,6 +38,8 @@ namespace NgAspCrm.Tests
             Assert.Equal("Manager", (string)admin.Post("User/GetItem", new { id })["Title"]);
             Assert.True(CanSignIn(name, "secret"));
             Assert.Contains(id, Site.Ids(admin.Post("User/GetSelectUserInfo")));
+            item["Id"] = Site.Unique("nobody");
+            Assert.False((bool)admin.Post("User/Update", item));
         }
 
         [Fact]

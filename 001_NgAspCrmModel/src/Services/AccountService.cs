@@ -295,9 +295,15 @@ namespace NgAspCrm.Model.Services
                 return false;
             }
 
-            // The original creation date is read back so the mapped entity does not overwrite it.
-            // If no live row matches, this gives the default DateTime value.
-            item.DateEntered = Queryable().Where(x => x.deleted.Value == false && x.id == item.Id).Select(x => x.date_entered.Value).FirstOrDefault();
+            // The original creation date and creator are read back so the mapped entity does not
+            // overwrite them. Only a live account can be updated.
+            var oldItem = Queryable().Where(x => x.deleted.Value == false && x.id == item.Id).Select(x => new { x.date_entered, x.created_by }).FirstOrDefault();
+            if (oldItem == null)
+            {
+                return false;
+            }
+            item.DateEntered = oldItem.date_entered;
+            item.CreatedBy = oldItem.created_by;
             item.ModifiedUserId = ServiceHelper.UserId;
             item.DateModified = DateTime.UtcNow;
 

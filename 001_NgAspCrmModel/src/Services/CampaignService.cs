@@ -204,10 +204,15 @@ namespace NgAspCrm.Model.Services
                 return false;
             }
 
-            // The caller's model does not carry the creation date, so it is reloaded here to keep
-            // MapToCampaign from overwriting it. If no live row matches, FirstOrDefault yields
-            // DateTime's default value.
-            item.DateEntered = Queryable().Where(x => x.deleted.Value == false && x.id == item.Id).Select(x => x.date_entered.Value).FirstOrDefault();
+            // The caller's model does not carry the creation date and creator, so they are reloaded
+            // here to keep MapToCampaign from overwriting them. Only a live campaign is updated.
+            var oldItem = Queryable().Where(x => x.deleted.Value == false && x.id == item.Id).Select(x => new { x.date_entered, x.created_by }).FirstOrDefault();
+            if (oldItem == null)
+            {
+                return false;
+            }
+            item.DateEntered = oldItem.date_entered;
+            item.CreatedBy = oldItem.created_by;
             item.ModifiedUserId = ServiceHelper.UserId;
             item.DateModified = DateTime.UtcNow;
             var campaign = MapToCampaign(item);

@@ -277,14 +277,20 @@ namespace NgAspCrm.Model.Services
                 return false;
             }
 
-            // MapToContact writes every column, so the stored date_entered is read back to keep
-            // it. If no live contact has this id, the value is default(DateTime).
-            item.DateEntered = Queryable().Where(x => x.deleted.Value == false && x.id == item.Id).Select(x => x.date_entered.Value).FirstOrDefault();
+            // MapToContact writes every column, so the stored date_entered and created_by are read
+            // back to keep them. Only a live contact can be updated.
+            var oldItem = Queryable().Where(x => x.deleted.Value == false && x.id == item.Id).Select(x => new { x.date_entered, x.created_by }).FirstOrDefault();
+            if (oldItem == null)
+            {
+                return false;
+            }
+            item.DateEntered = oldItem.date_entered;
+            item.CreatedBy = oldItem.created_by;
             item.ModifiedUserId = ServiceHelper.UserId;
             item.DateModified = DateTime.UtcNow;
             var entity = MapToContact(item);
             // Update replaces the whole row from the item, so fields the caller leaves empty
-            // overwrite stored values. CreatedBy comes from the item as well.
+            // overwrite stored values.
             Update(entity);
             var affected = (await unitOfWorkAsync.SaveChangesAsync()) == 1;
             var emailSvc = container.Resolve<IEmailAddressService>();

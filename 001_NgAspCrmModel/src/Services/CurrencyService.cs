@@ -111,14 +111,17 @@ namespace NgAspCrm.Model.Services
                 return false;
             }
 
-            // The original entry date is reloaded because the mapped entity replaces every column;
-            // if the id is missing or deleted, this becomes DateTime's default value.
-            item.DateEntered = Queryable().Where(x => x.deleted == false && x.id == item.Id)
-                .Select(x => x.date_entered).FirstOrDefault();
+            // The original entry date and creator are reloaded because the mapped entity replaces
+            // every column; a missing or deleted id is not updated.
+            var oldItem = Queryable().Where(x => x.deleted == false && x.id == item.Id).Select(x => new { x.date_entered, x.created_by }).FirstOrDefault();
+            if (oldItem == null)
+            {
+                return false;
+            }
+            item.DateEntered = oldItem.date_entered;
+            item.CreatedBy = oldItem.created_by;
             item.DateModified = DateTime.UtcNow;
 
-            // Mapping always sets deleted to false, so an update written through this path also
-            // clears the soft-delete flag.
             var currency = MapToCurrency(item);
 
             Update(currency);

@@ -236,14 +236,17 @@ namespace NgAspCrm.Model.Services
                 return false;
             }
 
-            // Re-reads the stored creation date because the incoming model is not trusted to carry
-            // it; if no live lead has this id, FirstOrDefault yields the default DateTime and that
-            // value is written back.
-            item.DateEntered = this.Queryable().Where(x => x.deleted.Value == false && x.id == item.Id).Select(x => x.date_entered.Value).FirstOrDefault();
+            // Re-reads the stored creation date and creator because the incoming model is not trusted
+            // to carry them; a soft-deleted or unknown id is not updated.
+            var oldItem = this.Queryable().Where(x => x.deleted.Value == false && x.id == item.Id).Select(x => new { x.date_entered, x.created_by }).FirstOrDefault();
+            if (oldItem == null)
+            {
+                return false;
+            }
+            item.DateEntered = oldItem.date_entered;
+            item.CreatedBy = oldItem.created_by;
             item.ModifiedUserId = ServiceHelper.UserId;
             item.DateModified = DateTime.UtcNow;
-            // MapToLead always sets deleted to false, so updating a soft-deleted id would revive
-            // it if the row exists.
             lead entity = MapToLead(item);
             this.Update(entity);
 

@@ -273,18 +273,23 @@ namespace NgAspCrm.Model.Services
             if (string.IsNullOrEmpty(item.Id))
                 return false;
 
-            // The stored creation date is read back because MapToOpportunity overwrites every
-            // column and the incoming model may not carry it. If no live row matches,
-            // FirstOrDefault yields DateTime.MinValue rather than null.
-            item.DateEntered = Queryable().Where(x => x.deleted == false && x.id == item.Id)
-                .Select(x => x.date_entered.Value).FirstOrDefault();
+            // The stored creation date and creator are read back because MapToOpportunity
+            // overwrites every column and the incoming model may not carry them. Only a live row
+            // is updated.
+            var oldItem = Queryable().Where(x => x.deleted == false && x.id == item.Id).Select(x => new { x.date_entered, x.created_by }).FirstOrDefault();
+            if (oldItem == null)
+            {
+                return false;
+            }
+            item.DateEntered = oldItem.date_entered;
+            item.CreatedBy = oldItem.created_by;
             item.ModifiedUserId = ServiceHelper.UserId;
             item.DateModified = DateTime.UtcNow;
 
             var entity = MapToOpportunity(item);
 
-            // The entity is rebuilt from the model, so every mapped column, including created_by,
-            // takes the value sent by the caller.
+            // The entity is rebuilt from the model, so every other mapped column takes the value
+            // sent by the caller.
             Update(entity);
             var c = await unitOfWorkAsync.SaveChangesAsync();
             bool ok = c == 1;

@@ -111,9 +111,10 @@ namespace NgAspCrm.Model.Services
 
             Assembly assembly = Assembly.GetExecutingAssembly();
             AssemblyName assemblyName = new AssemblyName(assembly.FullName);
-            Stream rdlcStream = assembly.GetManifestResourceStream(string.Format("{0}.Reports.{1}.rdlc", assemblyName.Name, reportName));
-            
-            report.LoadReportDefinition(rdlcStream);
+            using (Stream rdlcStream = assembly.GetManifestResourceStream(string.Format("{0}.Reports.{1}.rdlc", assemblyName.Name, reportName)))
+            {
+                report.LoadReportDefinition(rdlcStream);
+            }
         }
 
         private IEnumerable GetDataList(string reportId)

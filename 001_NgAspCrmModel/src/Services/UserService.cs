@@ -218,22 +218,31 @@ namespace NgAspCrm.Model.Services
             var oldItem = q.Where(x => x.deleted == false && x.id == item.Id).Select(x => new
             {
                 x.date_entered,
-                x.user_hash
+                x.user_hash,
+                x.created_by,
+                x.employee_status
             }).FirstOrDefault();
+            // Only a live user is updated.
             if (oldItem != null)
             {
-                // Keeps the original creation time; MapToUser builds a whole new entity, so any
-                // field not set here is written with the caller's value.
+                // Keeps the original creation time and creator; MapToUser builds a whole new
+                // entity, so any field not set here is written with the caller's value.
                 item.DateEntered = oldItem.date_entered; // 原日期
+                item.CreatedBy = oldItem.created_by;
                 // Keeps the stored password hash, so a profile update never touches the password;
-                // ChangePassword is the only path that writes a new hash. If no live row matches,
-                // UserHash keeps whatever the caller sent and MapToUser writes it unhashed.
+                // ChangePassword is the only path that writes a new hash.
                 item.UserHash = oldItem.user_hash; // 原密码 
+            }
+            else
+            {
+                return false;
             }
             item.ModifiedUserId = ServiceHelper.UserId;
             item.DateModified = DateTime.UtcNow;
 
             user entity = MapToUser(item);
+            // MapToUser has no employee status, so the stored one is kept.
+            entity.employee_status = oldItem.employee_status;
             this.Update(entity);
             int changes = await this.unitOfWorkAsync.SaveChangesAsync();
             // Only an exact count of one counts as success; a missing row gives zero and returns
