@@ -5,9 +5,9 @@ set -euo pipefail
 cd "$(dirname "$0")"
 ROOT=$PWD
 STATE=$ROOT/.state
-SITE=$ROOT/002_NgAspCrmWeb
+SITE=$ROOT/NgAspCrm.Web
 PORT=8123
-DB_PORT=3318   # the port of DefaultConnection in 002_NgAspCrmWeb/Web.config
+DB_PORT=3318   # the port of DefaultConnection in NgAspCrm.Web/Web.config
 CECIL=/usr/lib/mono/gac/Mono.Cecil/0.11.0.0__0738eb9f132ed756
 
 install_packages() {

@@ -29,7 +29,7 @@ namespace NgAspCrm.Tests
             var response = Site.SignedIn().Get(url.Substring(1));
             Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
             Assert.Contains("An error occurred while processing your request.", response.Content.ReadAsStringAsync().Result);
-            var log = Path.Combine(Site.Root, "002_NgAspCrmWeb", "App_Data", "errors.log");
+            var log = Path.Combine(Site.Root, "NgAspCrm.Web", "App_Data", "errors.log");
             Assert.Contains(url, File.ReadAllText(log));
         }
     }
