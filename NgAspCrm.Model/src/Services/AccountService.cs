@@ -209,9 +209,9 @@ namespace NgAspCrm.Model.Services
             // Columns are mapped by their aliases, so each alias must match an AccountInfoModel
             // property name.
             var accounts = context.Database.SqlQuery<AccountInfoModel>(sql, parameters.ToArray());
-            foreach (var address in accounts)
+            foreach (var model in accounts)
             {
-                list.Add(address);
+                list.Add(model);
             }
 
             return list;
@@ -358,8 +358,7 @@ namespace NgAspCrm.Model.Services
         // PRIVATE METHODS
         private account MapToAccount(AccountItemModel item)
         {
-            // Mapping always sets deleted to false, so updating an account that was soft-deleted
-            // brings it back.
+            // Mapping always sets deleted to false.
             return new account() {
                 id = item.Id,
                 deleted = false,

@@ -39,7 +39,7 @@ namespace NgAspCrm.Model.Services
             // when they are not deleted, so a campaign whose owner is deleted still appears, with
             // an empty User. Later filters are appended with AND. User input always goes through
             // parameters, never into the text.
-            var optimizedSql = "SELECT C.[id] AS Id, ISNULL(C.[name], '') AS CampaignName, ISNULL(C.[status], '') AS [Status], ISNULL(C.[campaign_type], '') AS CampaignType, ISNULL(C.[end_date], '') AS EndDate, ISNULL(U.[user_name], '') AS [User] FROM [campaign] AS C LEFT OUTER JOIN [user] AS U ON C.[assigned_user_id] = U.[id] AND ISNULL(U.[deleted], 0) = 0 WHERE ISNULL(C.[deleted], 0) = 0";
+            var sql = "SELECT C.[id] AS Id, ISNULL(C.[name], '') AS CampaignName, ISNULL(C.[status], '') AS [Status], ISNULL(C.[campaign_type], '') AS CampaignType, ISNULL(C.[end_date], '') AS EndDate, ISNULL(U.[user_name], '') AS [User] FROM [campaign] AS C LEFT OUTER JOIN [user] AS U ON C.[assigned_user_id] = U.[id] AND ISNULL(U.[deleted], 0) = 0 WHERE ISNULL(C.[deleted], 0) = 0";
 
             // Tab "0" filters only by name and, optionally, by the current user's own items. Any
             // other tab uses the advanced filters and the second name field.
@@ -51,7 +51,7 @@ namespace NgAspCrm.Model.Services
                 {
                     // Only one of the two branches can add @assigned_user_id, so the parameter
                     // name is never duplicated.
-                    optimizedSql += AND + "C.[assigned_user_id] = @assigned_user_id";
+                    sql += AND + "C.[assigned_user_id] = @assigned_user_id";
                     parameters.Add(new SqlParameter("@assigned_user_id", ServiceHelper.UserId));
                 }
             }
@@ -61,19 +61,19 @@ namespace NgAspCrm.Model.Services
 
                 if (request.StartDate != null)
                 {
-                    optimizedSql += AND + "C.[start_date] = @start_date";
+                    sql += AND + "C.[start_date] = @start_date";
                     parameters.Add(new SqlParameter("@start_date", request.StartDate.Value));
                 }
 
                 if (request.EndDate != null)
                 {
-                    optimizedSql += AND + "C.[end_date] = @end_date";
+                    sql += AND + "C.[end_date] = @end_date";
                     parameters.Add(new SqlParameter("@end_date", request.EndDate.Value));
                 }
 
                 if (!string.IsNullOrWhiteSpace(request.Status))
                 {
-                    optimizedSql += AND + "C.[status] LIKE @status";
+                    sql += AND + "C.[status] LIKE @status";
                     // A trailing % makes this a prefix match. For example, "Plan" matches
                     // "Planning".
                     parameters.Add(new SqlParameter("@status", request.Status + '%'));
@@ -81,29 +81,29 @@ namespace NgAspCrm.Model.Services
 
                 if (!string.IsNullOrWhiteSpace(request.CampaignType))
                 {
-                    optimizedSql += AND + "C.[campaign_type] LIKE @campaign_type";
+                    sql += AND + "C.[campaign_type] LIKE @campaign_type";
                     parameters.Add(new SqlParameter("@campaign_type", request.CampaignType + '%'));
                 }
 
                 if (!string.IsNullOrWhiteSpace(request.AssignedTo))
                 {
-                    optimizedSql += AND + "C.[assigned_user_id] = @assigned_user_id";
+                    sql += AND + "C.[assigned_user_id] = @assigned_user_id";
                     parameters.Add(new SqlParameter("@assigned_user_id", request.AssignedTo));
                 }
             }
 
             if (!string.IsNullOrWhiteSpace(campaignName))
             {
-                optimizedSql += AND + "C.[name] LIKE @campaignName";
+                sql += AND + "C.[name] LIKE @campaignName";
                 parameters.Add(new SqlParameter("@campaignName", campaignName + '%'));
             }
 
             // Sorting uses the column alias, not C.[name]. The alias has nulls already turned into
             // empty strings.
-            optimizedSql += " ORDER BY CampaignName;";
+            sql += " ORDER BY CampaignName;";
 
             // SqlQuery runs lazily, so the query executes while the loop below enumerates it.
-            var response = context.Database.SqlQuery<CampaignInfoModel>(optimizedSql, parameters.ToArray());
+            var response = context.Database.SqlQuery<CampaignInfoModel>(sql, parameters.ToArray());
 
             foreach (var item in response)
             {
@@ -158,7 +158,6 @@ namespace NgAspCrm.Model.Services
 
         public async Task<bool> AddCampaignItemAsync(CampaignItemModel item)
         {
-            var container = this.container;
             var dataContext = container.Resolve<IDataContextAsync>();
             var context = dataContext as DbContext;
 
@@ -219,9 +218,8 @@ namespace NgAspCrm.Model.Services
 
             Update(campaign);
             var result = await unitOfWorkAsync.SaveChangesAsync();
-            var updated = result == 1;
 
-            return updated;
+            return result == 1;
         }
 
         public void DeleteCampaignItem(string id)
@@ -232,7 +230,6 @@ namespace NgAspCrm.Model.Services
                 return;
             }
 
-            var container = this.container;
             var dataContext = container.Resolve<IDataContextAsync>();
             var context = dataContext as DbContext;
 

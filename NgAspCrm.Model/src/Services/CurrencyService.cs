@@ -97,11 +97,11 @@ namespace NgAspCrm.Model.Services
             var currency = MapToCurrency(item);
 
             Insert(currency);
-            int id = await unitOfWorkAsync.SaveChangesAsync();
+            int result = await unitOfWorkAsync.SaveChangesAsync();
 
             // SaveChangesAsync returns the number of affected rows; only exactly one counts as
             // success.
-            return id == 1;
+            return result == 1;
         }
         
         public async Task<bool> UpdateCurrencyItemAsync(CurrencyItemModel item)
@@ -125,9 +125,9 @@ namespace NgAspCrm.Model.Services
             var currency = MapToCurrency(item);
 
             Update(currency);
-            int id = await unitOfWorkAsync.SaveChangesAsync();
+            int result = await unitOfWorkAsync.SaveChangesAsync();
 
-            return id == 1;
+            return result == 1;
         }
 
         public void DeleteCurrencyItem(string id)
@@ -139,8 +139,8 @@ namespace NgAspCrm.Model.Services
 
             // Raw SQL needs the concrete DbContext; if the resolved context is not one, the delete
             // silently does nothing.
-            var service = container.Resolve<IDataContextAsync>();
-            DbContext context = service as DbContext;
+            var dataContext = container.Resolve<IDataContextAsync>();
+            DbContext context = dataContext as DbContext;
             if (context == null)
             {
                 return;

@@ -119,7 +119,7 @@ namespace NgAspCrm.Model.Services
                 {
                     sql = sql + and + "L.[do_not_call] = @donotcall";
                     // Any value other than "Yes" filters for leads with do_not_call false.
-                    parameters.Add(new SqlParameter("@donotcall", request.DoNotCall == "Yes" ? true : false));
+                    parameters.Add(new SqlParameter("@donotcall", request.DoNotCall == "Yes"));
                 }
 
                 if (!string.IsNullOrWhiteSpace(request.Status))
@@ -161,11 +161,11 @@ namespace NgAspCrm.Model.Services
             sql += " ORDER BY FullName;";
             // SqlQuery maps columns to LeadInfoModel by the aliases in the SELECT list, so
             // renaming an alias breaks the mapping.
-            var entities = dbContext.Database.SqlQuery<LeadInfoModel>(sql, parameters.ToArray());
+            var query = dbContext.Database.SqlQuery<LeadInfoModel>(sql, parameters.ToArray());
 
-            foreach (var entity in entities)
+            foreach (var model in query)
             {
-                results.Add(entity);
+                results.Add(model);
             }
 
             return results;

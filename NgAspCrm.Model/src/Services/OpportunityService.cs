@@ -35,7 +35,7 @@ namespace NgAspCrm.Model.Services
             if (dbContext == null)
                 return list;
 
-            var ANDc = " AND ";
+            var and = " AND ";
             string opportunityName, accountName;
             var parameters = new List<SqlParameter>();
 
@@ -74,7 +74,7 @@ namespace NgAspCrm.Model.Services
 
                 if (!string.IsNullOrWhiteSpace(request.OpportunityType))
                 {
-                    sql += ANDc + "O.[opportunity_type] LIKE @opportunity_type";
+                    sql += and + "O.[opportunity_type] LIKE @opportunity_type";
                     // A trailing % makes this a prefix match, e.g. "New" matches "New Business".
                     // Values are passed as parameters, never spliced into the SQL text.
                     parameters.Add(new SqlParameter("@opportunity_type", request.OpportunityType + "%"));
@@ -83,7 +83,7 @@ namespace NgAspCrm.Model.Services
                 // Compared with the exact string "True"; other spellings leave the filter off.
                 if (request.OnlyMyItems == "True")
                 {
-                    sql += ANDc + "O.[assigned_user_id] = @assigned_user_id";
+                    sql += and + "O.[assigned_user_id] = @assigned_user_id";
                     parameters.Add(new SqlParameter("@assigned_user_id", ServiceHelper.UserId));
                 }
 
@@ -98,43 +98,43 @@ namespace NgAspCrm.Model.Services
 
                 if (!string.IsNullOrWhiteSpace(request.Amount))
                 {
-                    sql += ANDc + "O.[amount] = @amount";
+                    sql += and + "O.[amount] = @amount";
                     parameters.Add(new SqlParameter("@amount", request.Amount));
                 }
 
                 if (request.CloseDate != null)
                 {
-                    sql += ANDc + "O.[date_closed] = @date_closed";
+                    sql += and + "O.[date_closed] = @date_closed";
                     parameters.Add(new SqlParameter("@date_closed", request.CloseDate.Value));
                 }
 
                 if (!string.IsNullOrWhiteSpace(request.Probability))
                 {
-                    sql += ANDc + "O.[probability] = @probability";
+                    sql += and + "O.[probability] = @probability";
                     parameters.Add(new SqlParameter("@probability", request.Probability));
                 }
 
                 if (!string.IsNullOrWhiteSpace(request.NextStep))
                 {
-                    sql += ANDc + "O.[next_step] LIKE @next_step";
+                    sql += and + "O.[next_step] LIKE @next_step";
                     parameters.Add(new SqlParameter("@next_step", request.NextStep + "%"));
                 }
 
                 if (!string.IsNullOrWhiteSpace(request.LeadSource))
                 {
-                    sql += ANDc + "O.[lead_source] LIKE @lead_source";
+                    sql += and + "O.[lead_source] LIKE @lead_source";
                     parameters.Add(new SqlParameter("@lead_source", request.LeadSource + "%"));
                 }
 
                 if (!string.IsNullOrWhiteSpace(request.SalesStage))
                 {
-                    sql += ANDc + "O.[sales_stage] LIKE @sales_stage";
+                    sql += and + "O.[sales_stage] LIKE @sales_stage";
                     parameters.Add(new SqlParameter("@sales_stage", request.SalesStage + "%"));
                 }
 
                 if (!string.IsNullOrWhiteSpace(request.AssignedTo))
                 {
-                    sql += ANDc + "O.[assigned_user_id] = @assigned_user_id";
+                    sql += and + "O.[assigned_user_id] = @assigned_user_id";
                     parameters.Add(new SqlParameter("@assigned_user_id", request.AssignedTo));
                 }
 
@@ -145,13 +145,13 @@ namespace NgAspCrm.Model.Services
             // ones, just before ORDER BY.
             if (!string.IsNullOrWhiteSpace(opportunityName))
             {
-                sql += ANDc + "O.[name] LIKE @opportunityName";
+                sql += and + "O.[name] LIKE @opportunityName";
                 parameters.Add(new SqlParameter("@opportunityName", opportunityName + "%"));
             }
 
             if (!string.IsNullOrWhiteSpace(accountName))
             {
-                sql += ANDc + "A.[name] LIKE @accountName";
+                sql += and + "A.[name] LIKE @accountName";
                 parameters.Add(new SqlParameter("@accountName", accountName + "%"));
             }
 
@@ -179,41 +179,41 @@ namespace NgAspCrm.Model.Services
             if (item == null)
                 return new OpportunityItemModel();
 
-            var entity = MapToOpportunityItemModel(item);
+            var result = MapToOpportunityItemModel(item);
 
-            var repo1 = container.Resolve<IAccountsOpportunityService>();
+            var accountsOpportunityService = container.Resolve<IAccountsOpportunityService>();
             // Only the first live link is used; AccountId stays unset if the linked account is
             // deleted.
-            var acc = repo1.Queryable().FirstOrDefault(x => x.deleted == false && x.opportunity_id == id);
-            if (acc != null)
+            var link = accountsOpportunityService.Queryable().FirstOrDefault(x => x.deleted == false && x.opportunity_id == id);
+            if (link != null)
             {
-                var repo2 = container.Resolve<IAccountService>();
-                var account = repo2.Queryable().FirstOrDefault(x => x.id == acc.account_id && x.deleted == false);
+                var accountService = container.Resolve<IAccountService>();
+                var account = accountService.Queryable().FirstOrDefault(x => x.id == link.account_id && x.deleted == false);
                 if (account != null)
                 {
-                    entity.AccountId = account.id;
+                    result.AccountId = account.id;
                 }
             }
 
-            var repo = container.Resolve<IUserService>();
+            var userService = container.Resolve<IUserService>();
             // Deleted users are excluded, so their names show as empty strings.
-            var users = repo.Queryable().Where(x => x.deleted == false);
+            var users = userService.Queryable().Where(x => x.deleted == false);
 
             // Each lookup runs only when the id is present; otherwise the user name stays unset
             // rather than empty.
             if (!string.IsNullOrEmpty(item.created_by))
             {
                 var user = users.FirstOrDefault(x => x.id == item.created_by);
-                entity.CreatedByUser = (user == null) ? string.Empty : user.user_name;
+                result.CreatedByUser = (user == null) ? string.Empty : user.user_name;
             }
 
             if (!string.IsNullOrEmpty(item.modified_user_id))
             {
                 var user = users.FirstOrDefault(x => x.id == item.modified_user_id);
-                entity.ModifiedByUser = (user == null) ? string.Empty : user.user_name;
+                result.ModifiedByUser = (user == null) ? string.Empty : user.user_name;
             }
 
-            return entity;
+            return result;
         }
 
         public async Task<bool> AddOpportunityItemAsync(OpportunityItemModel item)
@@ -248,19 +248,19 @@ namespace NgAspCrm.Model.Services
             var entity = MapToOpportunity(item);
 
             Insert(entity);
-            var c = await unitOfWorkAsync.SaveChangesAsync();
+            var result = await unitOfWorkAsync.SaveChangesAsync();
             // The result reflects only the opportunity insert; the account link is saved
             // afterwards and its outcome does not change the return value.
-            bool ok = c == 1;
+            bool ok = result == 1;
 
             // The link is inserted only after the opportunity is saved, and in a separate
             // SaveChangesAsync call.
             if (!string.IsNullOrEmpty(item.AccountId))
             {
-                var repo = container.Resolve<IAccountsOpportunityService>();
-                var acc = MapToAccountOpportunity(item);
-                acc.account_id = item.AccountId;
-                repo.Insert(acc);
+                var accountsOpportunityService = container.Resolve<IAccountsOpportunityService>();
+                var accountsOpportunity = MapToAccountOpportunity(item);
+                accountsOpportunity.account_id = item.AccountId;
+                accountsOpportunityService.Insert(accountsOpportunity);
                 await unitOfWorkAsync.SaveChangesAsync();
             }
 
@@ -291,8 +291,8 @@ namespace NgAspCrm.Model.Services
             // The entity is rebuilt from the model, so every other mapped column takes the value
             // sent by the caller.
             Update(entity);
-            var c = await unitOfWorkAsync.SaveChangesAsync();
-            bool ok = c == 1;
+            var result = await unitOfWorkAsync.SaveChangesAsync();
+            bool ok = result == 1;
 
             // If the concrete DbContext is unavailable, account links are left unchanged and only
             // the opportunity result is returned.
@@ -317,18 +317,17 @@ namespace NgAspCrm.Model.Services
                 return ok;
             }
 
-            var repo = container.Resolve<IAccountsOpportunityService>();
+            var accountsOpportunityService = container.Resolve<IAccountsOpportunityService>();
 
             // Reads the account of the current live link, if any, to decide between insert, touch
             // and replace.
-            var rec = repo.Queryable().Where(x => x.opportunity_id == item.Id && x.deleted == false)
+            var accountId = await accountsOpportunityService.Queryable().Where(x => x.opportunity_id == item.Id && x.deleted == false)
                 .Select(x => x.account_id).FirstOrDefaultAsync();
-            var accountId = await rec;
             if (string.IsNullOrEmpty(accountId))
             {
-                var acc = MapToAccountOpportunity(item);
-                acc.account_id = item.AccountId;
-                repo.Insert(acc);
+                var accountsOpportunity = MapToAccountOpportunity(item);
+                accountsOpportunity.account_id = item.AccountId;
+                accountsOpportunityService.Insert(accountsOpportunity);
                 await unitOfWorkAsync.SaveChangesAsync();
             }
             else if (accountId == item.AccountId)
@@ -347,9 +346,9 @@ namespace NgAspCrm.Model.Services
                 // opportunity first and then inserting a fresh row, so at most one live link
                 // remains.
                 dbContext.Database.ExecuteSqlCommand(sql, parameters.ToArray());
-                var acc = MapToAccountOpportunity(item);
-                acc.account_id = item.AccountId;
-                repo.Insert(acc);
+                var accountsOpportunity = MapToAccountOpportunity(item);
+                accountsOpportunity.account_id = item.AccountId;
+                accountsOpportunityService.Insert(accountsOpportunity);
                 await unitOfWorkAsync.SaveChangesAsync();
             }
 

@@ -35,8 +35,8 @@ namespace NgAspCrm.Model.Services
             var localReport = new LocalReport();
             LoadReportDefinition(localReport, reportId);
             
-            var rpsWrapper = new ReportDataSource("DataSet1", GetDataList(reportId));
-            localReport.DataSources.Add(rpsWrapper);
+            var dataSource = new ReportDataSource("DataSet1", GetDataList(reportId));
+            localReport.DataSources.Add(dataSource);
             var renderType = "pdf";
             var mimeType = "application/pdf";
             var pageLayout = @"<DeviceInfo> <OutputFormat>PDF</OutputFormat> <PageWidth>8.5in</PageWidth> <PageHeight>11in</PageHeight> <MarginTop>0in</MarginTop> <MarginLeft>0in</MarginLeft> <MarginRight>0in</MarginRight> <MarginBottom>0in</MarginBottom></DeviceInfo>";

@@ -4,7 +4,6 @@ using Microsoft.Practices.Unity;
 using System.Text;
 using System.Web;
 using System.Security.Cryptography;
-using System.Text;
 
 namespace NgAspCrm.Model.Services
 {

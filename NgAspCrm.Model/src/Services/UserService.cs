@@ -214,8 +214,7 @@ namespace NgAspCrm.Model.Services
             {
                 return false;
             }
-            var q = this.Queryable();
-            var oldItem = q.Where(x => x.deleted == false && x.id == item.Id).Select(x => new
+            var oldItem = this.Queryable().Where(x => x.deleted == false && x.id == item.Id).Select(x => new
             {
                 x.date_entered,
                 x.user_hash,

@@ -103,8 +103,8 @@ namespace NgAspCrm.Web.Controllers
             }
             else
             {
-                // The first argument selects the report passed to the service; the contact id
-                // picks the record.
+                // The first argument selects the contact report; id is the search, as Base64
+                // JSON.
                 report = reportService.GetReport("2", id);
             }
             // Served inline with a PDF content type; no download file name is set.
