@@ -124,23 +124,9 @@ namespace NgAspCrm.Model.Services
             }
 
             var result = MapToCampaignItemModel(item);
-            var userService = container.Resolve<IUserService>();
-            // Only users who are not deleted are looked up. A deleted creator or editor shows as
-            // an empty name.
-            var users = userService.Queryable().Where(x => x.deleted == false);
-
-            // If no id is recorded, CreatedByUser keeps the model's default value.
-            if (!string.IsNullOrEmpty(item.created_by))
-            {
-                var createdByItem = users.FirstOrDefault(x => x.id == item.created_by);
-                result.CreatedByUser = createdByItem == null ? string.Empty : createdByItem.user_name;
-            }
-
-            if (!string.IsNullOrEmpty(item.modified_user_id))
-            {
-                var modifiedByItem = users.FirstOrDefault(x => x.id == item.modified_user_id);
-                result.ModifiedByUser = modifiedByItem == null ? string.Empty : modifiedByItem.user_name;
-            }
+            // A deleted creator or editor shows as an empty name.
+            result.CreatedByUser = ServiceHelper.GetUserName(container, item.created_by);
+            result.ModifiedByUser = ServiceHelper.GetUserName(container, item.modified_user_id);
 
             return result;
         }

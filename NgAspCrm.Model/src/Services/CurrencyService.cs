@@ -58,16 +58,8 @@ namespace NgAspCrm.Model.Services
 
             var currencyItem = MapToCurrencyItemModel(item);
 
-            // The creator name is resolved lazily from the container; a missing or deleted user
-            // leaves CreatedByUser empty rather than failing.
-            if (!string.IsNullOrEmpty(item.created_by))
-            {
-                var userService = container.Resolve<IUserService>();
-
-                var user = userService.Queryable().Where(x => x.deleted == false && x.id == item.created_by).FirstOrDefault();
-
-                currencyItem.CreatedByUser = user == null ? string.Empty : user.user_name;
-            }
+            // A missing or deleted user leaves CreatedByUser empty rather than failing.
+            currencyItem.CreatedByUser = ServiceHelper.GetUserName(container, item.created_by);
 
             return currencyItem;
         }

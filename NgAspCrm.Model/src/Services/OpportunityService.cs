@@ -195,23 +195,9 @@ namespace NgAspCrm.Model.Services
                 }
             }
 
-            var userService = container.Resolve<IUserService>();
             // Deleted users are excluded, so their names show as empty strings.
-            var users = userService.Queryable().Where(x => x.deleted == false);
-
-            // Each lookup runs only when the id is present; otherwise the user name stays unset
-            // rather than empty.
-            if (!string.IsNullOrEmpty(item.created_by))
-            {
-                var user = users.FirstOrDefault(x => x.id == item.created_by);
-                result.CreatedByUser = (user == null) ? string.Empty : user.user_name;
-            }
-
-            if (!string.IsNullOrEmpty(item.modified_user_id))
-            {
-                var user = users.FirstOrDefault(x => x.id == item.modified_user_id);
-                result.ModifiedByUser = (user == null) ? string.Empty : user.user_name;
-            }
+            result.CreatedByUser = ServiceHelper.GetUserName(container, item.created_by);
+            result.ModifiedByUser = ServiceHelper.GetUserName(container, item.modified_user_id);
 
             return result;
         }
